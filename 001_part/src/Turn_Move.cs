@@ -1,6 +1,10 @@
 [System.Serializable]
 public partial class Turn_Move : UnityEngine.MonoBehaviour
 {
+    public bool World;
+    public float TurnX, TurnY, TurnZ;
+    public float MoveX, MoveY, MoveZ;
+
     public Turn_Move()
     {
     }

@@ -110,14 +110,14 @@ public partial class ViewDungeon : MonoBehaviour
         if (myShownRooms.ContainsKey(room.Pos))
         {
             GameObject roomObj = myShownRooms[room.Pos];
-            if (room.Type == ModelRoom.RoomType.DUNGEON_LIGHT)
+            if (room.Type == ModelRoom.RoomType.GEM)
             {
                 roomObj.GetComponent<ViewRoomLights>().changeLightPercent((float)room.Gems / Mathf.Max(1, numPlayers - 1));
             }
             else if (room.Type == ModelRoom.RoomType.LOOT)
             {
                 int newValue = room.Value;
-                int faderBool = Mathf.FloorToInt(Logic.I.State.SoldLoot / 3);
+                int faderBool = Mathf.Min(Mathf.FloorToInt(Logic.I.State.SoldLoot / 3), 2);
                 roomObj.GetComponent<ViewRoomLoot>().setLootValue(faderBool, newValue);
             }
         }

@@ -45,13 +45,13 @@ public class PieMenu : MonoBehaviour
 
 				if (Logic.I.GameView != null)
 				{
-					if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.ClimbDown])
+					if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.LEAVE])
 						qArmAngle = 180f;					
-					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.TurnLeft])
+					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.STAY])
 						qArmAngle = turnAngles[0];							
-					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.TurnRight])
+					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.SPHINX_A])
 						qArmAngle = turnAngles[0];							
-					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.TurnAround])
+					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.SPHINX_B])
 						qArmAngle = turnAngles[1];							
 				}
 

@@ -139,7 +139,7 @@ public class View : MonoBehaviour
 	{
 		ViewPlayer pa = at(tablePos);
 		pa.showOptions(options, Logic.I.setOption, turnAngles);
-		pa.optionMenuIcon(OptionIcons[(int)Model.Options.SelectRoom]);
+		pa.optionMenuIcon(OptionIcons[(int)Model.Options.NULL_SELECTION]);
 	}
 		
 	//----------------------------------------------------------------------

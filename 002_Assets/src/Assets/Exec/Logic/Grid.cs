@@ -3,6 +3,9 @@ public class Grid : System.IEquatable<Grid> {
     public Grid()
     { }
 
+    public Grid(int x, int y)
+    { X = x; Y = y; }
+
     public int X;
     public int Y;
 
