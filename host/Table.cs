@@ -70,7 +70,7 @@ public static class Table
 				return true;
 			case "stats":
 				Logic.I.populateStats(Scenes.StatsText);
-				Console.WriteLine(Scenes.StatsText.text);
+				Console.WriteLine(Scenes.StatsText.text.Trim().Length > 0 ? Scenes.StatsText.text : "(no statistics yet)");
 				return true;
 			case "reset-stats":
 				Logic.resetStats();
