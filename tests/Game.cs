@@ -14,15 +14,29 @@ public class Game : IDisposable
 	private readonly TextWriter myConsole = Console.Out;
 	private readonly string myData = Path.Combine(Path.GetTempPath(), "tetra-test-" + Guid.NewGuid().ToString("N"));
 
-	public Game(int? seed = null)
+	public Game(int? seed = null, bool qTable = true)
 	{
 		Console.SetOut(Output);
 		PlayerLoop.Reset();
 		Application.persistentDataPath = myData;
 		AdventureGenerator.resetAdventureGenerator();
+		if (!qTable)
+			return;
 		Table.Open();
 		if (seed.HasValue)
 			Logic.I.addEvent(new InitializeLogic() { Seed = seed });
+	}
+
+	// The rules alone: a Logic that never starts, over a seeded model where these seats play
+	public static Game Bare(int seed, int seats)
+	{
+		Game g = new Game(seed, false);
+		Logic.I = new GameObject("Logic").AddComponent<Logic>();
+		new InitializeLogic() { Seed = seed }.Do(Logic.I);
+		g.State.Players = g.State.myPotentialPlayers.Take(seats).ToList();
+		g.State.Players.ForEach(p => p.QPlaying = p.QInside = true);
+		Logic.I.NumPlayers = seats;
+		return g;
 	}
 
 	public Model State { get { return Logic.I.State; } }
