@@ -152,8 +152,6 @@ namespace UnityEngine
 			return PlayerLoop.startCoroutine(this, routine);
 		}
 
-		public void StopAllCoroutines() { PlayerLoop.stopCoroutines(this); }
-
 		// Awake, Start, Update and LateUpdate as the script declares them, at any access level
 		internal MethodInfo message(string name)
 		{
@@ -184,7 +182,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return myParent; } set { SetParent(value); } }
-		public int childCount { get { return myChildren.Count; } }
 		public Transform GetChild(int index) { return myChildren[index]; }
 		public IEnumerator GetEnumerator() { return myChildren.ToList().GetEnumerator(); }
 
@@ -230,7 +227,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return myParent == null ? localScale : Vector3.Scale(myParent.lossyScale, localScale); } }
 
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self)

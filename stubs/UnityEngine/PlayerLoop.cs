@@ -174,11 +174,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void stopCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine co in ourCoroutines.Where(c => c.myOwner == owner).ToList()) finish(co);
-		}
-
 		static void finish(Coroutine co)
 		{
 			co.myQDone = true;
