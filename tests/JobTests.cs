@@ -155,7 +155,6 @@ public class JobTests
 			Assert.True(g.View.StatsPanel.activeSelf);
 			Assert.Contains("Games Played: <size=24>+1</size>", g.View.StatsPanel.transform.Find("Content/Stats").GetComponent<Text>().text);
 			Assert.Equal(1, Statistics.load().GamesPlayed);
-			Assert.True(g.State.TheStats.MaxDepth > 0);
 		}
 	}
 

@@ -48,8 +48,6 @@ namespace UnityEngine
 		internal bool myQActiveSelf = true;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
