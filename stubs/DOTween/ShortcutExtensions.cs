@@ -59,22 +59,16 @@ namespace DG.Tweening
 			PathMode pathMode = PathMode.Full3D, int resolution = 10)
 		{
 			List<Vector3> points = new List<Vector3>();
-			List<float> lengths = new List<float>();
-			float total = 0;
 			Tweener tween = null;
 			tween = new Tweener(t, duration, () => {
 				points.Add(t.position);
 				points.AddRange(path);
-				for (int i = 1; i < points.Count; i++) {
-					lengths.Add(Vector3.Distance(points[i - 1], points[i]));
-					total += lengths[i - 1];
-				}
-				return total;
+				return length(points);
 			}, e => {
-				Vector3 p = pointAt(points, lengths, total, e);
+				Vector3 p = pointAt(points, e);
 				if (tween.lookAhead >= 0) {
 					// Turns in the table's plane (XY), the object's x axis toward the way ahead.
-					Vector3 dir = pointAt(points, lengths, total, Mathf.Min(e + tween.lookAhead, 1)) - p;
+					Vector3 dir = pointAt(points, Mathf.Min(e + tween.lookAhead, 1)) - p;
 					if (dir.x != 0 || dir.y != 0) t.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg);
 				}
 				t.position = p;
@@ -82,13 +76,23 @@ namespace DG.Tweening
 			return tween;
 		}
 
-		private static Vector3 pointAt(List<Vector3> points, List<float> lengths, float total, float fraction)
+		private static float length(List<Vector3> points)
 		{
-			float d = fraction * total;
-			for (int i = 0; i < lengths.Count; i++) {
-				if (d <= lengths[i] && lengths[i] > 0)
-					return points[i] + (points[i + 1] - points[i]) * (d / lengths[i]);
-				d -= lengths[i];
+			float total = 0;
+			for (int i = 1; i < points.Count; i++)
+				total += Vector3.Distance(points[i - 1], points[i]);
+			return total;
+		}
+
+		// The point that fraction (0 to 1) of the way along the straight segments.
+		internal static Vector3 pointAt(List<Vector3> points, float fraction)
+		{
+			float d = fraction * length(points);
+			for (int i = 1; i < points.Count; i++) {
+				float l = Vector3.Distance(points[i - 1], points[i]);
+				if (d <= l && l > 0)
+					return points[i - 1] + (points[i] - points[i - 1]) * (d / l);
+				d -= l;
 			}
 			return points[points.Count - 1];
 		}
