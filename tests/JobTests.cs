@@ -51,7 +51,7 @@ public class JobTests
 			Assert.Equal(2, Logic.I.NumPlayers);
 			Assert.Equal(5, g.State.TheAdventures.Count);
 			Assert.Same(g.State.Dungeon.Rooms[0], g.Room);
-			Assert.True(g.Room.Gems > 0);
+			Assert.Equal(ModelRoom.RoomType.GEM, g.Room.Type);
 			Assert.Equal(new[] { 0, 3 }, g.View.PlayerAreas.Where(pa => pa.gameObject.activeSelf).Select(pa => pa.TablePosition));
 			Assert.NotNull(g.View.myPlayerTokens[3]);
 			Assert.Contains("[analytics] NewGame numPlayers=2, numAIs=1", g.Output.ToString());
@@ -61,16 +61,23 @@ public class JobTests
 	[Fact]
 	public void EachPicksAndTheNextRoomIsRevealed()
 	{
-		using (Game g = new Game(2))
+		using (Game g = new Game(1))
 		{
 			g.Start("human", "human");
+			// the first room's gems shared in hand, the remainder on the floor
+			ModelRoom dealt = new ModelRoom() { CardId = g.Room.CardId };
+			dealt.setGems(2);
+			Assert.All(g.State.Players, p => Assert.Equal(dealt.Gems / 2, p.InHand));
+			Assert.Equal((dealt.Gems / 2).ToString(), g.View.at(1).HandGemsText.GetComponent<Text>().text);
+			Assert.Equal(dealt.Gems % 2, g.Room.Gems);
+			Assert.Equal(dealt.Gems % 2, g.State.Dungeon.GemShare);
 			PieMenu menu = g.View.at(0).OptionMenu;
 			Grid from = g.Room.Pos, to = g.Room.NextRooms[0].Pos;
 			float toward = Mathf.Rad2Deg * Mathf.Atan2(to.Y - from.Y, to.X - from.X);
 			PieMenuOption stay = menu.Arms.First(a => a.myOptionIcon.sprite == g.View.OptionIcons[(int)Model.Options.STAY]);
 			Assert.Equal(Quaternion.Euler(0, 0, toward).eulerAngles.z, stay.myOptionIcon.transform.eulerAngles.z, 1);
 
-			g.Do("pick 0 STAY");
+			g.Do("ev 0", "pick 0 STAY");
 			Assert.Single(g.At(0).Visited); // the other has not picked yet
 			g.Turn();
 			Assert.Same(g.State.Dungeon.Rooms[1], g.Room);
@@ -82,8 +89,7 @@ public class JobTests
 			ViewWalls walls = Object.FindObjectsOfType<ViewWalls>().Single(w => w.transform.position == 6 * new Vector3(to.X, to.Y, 0));
 			Assert.False(walls.Sides[to.X > from.X ? 2 : to.Y > from.Y ? 3 : 1].gameObject.activeSelf);
 
-			g.Do("ev 0");
-			Assert.Equal("+" + g.At(0).expectedValue().ToString("F1"), g.View.at(0).ExpectedValue.text);
+			Assert.EndsWith(g.At(0).expectedValue().ToString("F1"), g.View.at(0).ExpectedValue.text); // refreshed on the reveal
 			g.Do("ev 0");
 			Assert.Equal(string.Empty, g.View.at(0).ExpectedValue.text);
 		}
@@ -92,25 +98,26 @@ public class JobTests
 	[Fact]
 	public void LeaversTakeThePathsGemsToHandThenChestBeforeTheNextRoom()
 	{
-		using (Game g = new Game(2))
+		using (Game g = new Game(1))
 		{
 			g.Start("human", "human");
 			g.Turn();
 			int gems = g.Room.Gems + g.State.Dungeon.Rooms[0].Gems;
 			Player leaver = g.At(0), stayer = g.At(1);
+			int hand = leaver.InHand;
 			ModelRoom here = g.Room;
 			g.Do("pick 0 LEAVE", "pick 1 STAY");
 			bool qHandFirst = false;
 			for (int i = 0; i < 20 && leaver.InChest == 0; i++)
 			{
-				qHandFirst |= leaver.InHand > 0 && g.Room == here; // in hand before the next room opens
+				qHandFirst |= leaver.InHand > hand && g.Room == here; // in hand before the next room opens
 				PlayerLoop.Run(0.2f);
 			}
 			g.WaitAsked();
 			Assert.True(qHandFirst);
 			Assert.False(leaver.QInside);
 			Assert.Equal(0, leaver.InHand);
-			Assert.Equal(gems, leaver.InChest);
+			Assert.Equal(hand + gems, leaver.InChest);
 			Assert.Equal(3, stayer.Visited.Count);
 			Assert.Equal(0, g.State.Dungeon.Rooms[0].Gems);
 		}
@@ -122,16 +129,27 @@ public class JobTests
 		using (Game g = new Game(30))
 		{
 			g.Start("human", "human");
+			ModelRoom lair = g.State.Dungeon.Rooms.First(r => r.QDanger && !r.QPoisoned);
 			g.Turn();
-			g.Turn("BUTTON_A"); // the sun pays a gem each
-			Assert.All(g.State.Players, p => Assert.Equal(1, p.InHand));
-			for (int i = 0; i < 5 && g.State.DungeonId == 0; i++)
-				g.Turn();
-			Assert.Equal(1, g.State.DungeonId);
-			Assert.Equal(2, g.State.TheStats.SpiderStolen);
+			g.Turn("BUTTON_A"); // the sun room: no STAY
+			g.StayUntil(r => r.NextRooms.Contains(lair));
+			int inHand = g.State.Players.Sum(p => p.InHand);
+			Assert.True(inHand > 0);
+			g.Do("pick 0 STAY", "pick 1 STAY");
+			bool qTaken = false;
+			for (int i = 0; i < 100 && g.State.DungeonId == 0; i++)
+			{
+				qTaken |= g.View.TheSpider.activeSelf && g.State.Players.All(p => p.InHand == 0);
+				PlayerLoop.Run(0.2f);
+			}
+			Assert.True(qTaken);
+			Assert.Equal(inHand, g.State.TheStats.SpiderStolen);
 			Assert.Equal(1, g.State.TheStats.SpiderLairsDiscovered);
-			Assert.All(g.State.Players, p => Assert.Equal(0, p.InHand + p.InChest));
-			Assert.NotNull(GameObject.Find("The Spider"));
+			Assert.All(g.State.Players, p => Assert.Equal(0, p.InChest));
+			// walked back to camp before the next dungeon; the spider gone from it
+			Assert.All(g.State.Players, p => Assert.True(g.View.myPlayerTokens[p.TablePos].transform.position.x < -3));
+			g.WaitAsked();
+			Assert.False(g.View.TheSpider.activeSelf);
 			Assert.Contains("[sound] Spider", g.Output.ToString());
 			Assert.Contains("[sound] BatSwarm", g.Output.ToString());
 		}
@@ -152,6 +170,7 @@ public class JobTests
 			for (int i = 1; i < ranked.Length; i++)
 				Assert.True(ranked[i - 1].InChest >= ranked[i].InChest && ranked[i - 1].FinalRank <= ranked[i].FinalRank);
 			Assert.All(ranked, p => Assert.Same(g.View.PlaceRibbons[p.FinalRank], g.View.at(p.TablePos).PlaceRibbon.GetComponent<Image>().sprite));
+			Assert.Contains(ranked, p => p.ScaredCount > 0 && !g.View.at(p.TablePos).AchievementTimid.activeSelf);
 			Assert.True(g.View.StatsPanel.activeSelf);
 			Assert.Contains("Games Played: <size=24>+1</size>", g.View.StatsPanel.transform.Find("Content/Stats").GetComponent<Text>().text);
 			Assert.Equal(1, Statistics.load().GamesPlayed);
@@ -164,9 +183,10 @@ public class JobTests
 		using (Game g = new Game(17))
 		{
 			g.Start("human", "human");
-			g.Give(0, 12);
-			g.Give(1, 5);
-			g.StayUntil(r => isAdventure(r, Adventures.Banker));
+			g.StayUntil(r => r.NextRooms.Any(n => isAdventure(n, Adventures.Banker)));
+			g.Give(0, 12 - g.At(0).InHand);
+			g.Give(1, 5 - g.At(1).InHand);
+			g.Turn();
 			Assert.Equal(new[] { Model.Options.STAY, Model.Options.BANKER_A, Model.Options.BANKER_B, Model.Options.LEAVE, Model.Options.BANKER_C }, g.At(0).SelectableOptions);
 			Assert.Equal(new[] { Model.Options.STAY, Model.Options.BANKER_A, Model.Options.LEAVE }, g.At(1).SelectableOptions);
 			g.Do("pick 0 BANKER_C", "pick 1 BANKER_A", "wait 6");
@@ -184,9 +204,10 @@ public class JobTests
 			g.Start("human", "human");
 			g.StayUntil(r => isAdventure(r, Adventures.CashDispensingButton));
 			int[] pays = g.State.Dungeon.TransientPayouts;
+			int[] hands = { g.At(0).InHand, g.At(1).InHand };
 			g.Do("pick 0 BUTTON_A", "pick 1 BUTTON_B", "wait 6");
-			Assert.Equal(pays[0], g.At(0).InHand);
-			Assert.Equal(pays[1], g.At(1).InHand);
+			Assert.Equal(hands[0] + pays[0], g.At(0).InHand);
+			Assert.Equal(hands[1] + pays[1], g.At(1).InHand);
 			Assert.Equal(1, g.State.TheStats.SunPeople);
 			Assert.Equal(1, g.State.TheStats.MoonPeople);
 		}
@@ -201,9 +222,9 @@ public class JobTests
 			g.StayUntil(r => isAdventure(r, Adventures.ThreeCardMonte));
 			ViewThreeCardDialog cards = g.View.ThreeCardMonteDialog.GetComponent<ViewThreeCardDialog>();
 			Assert.True(cards.CardLabels.All(l => l.activeSelf)); // the shuffle is over
-			int win = cards.value(0);
+			int win = cards.value(0), hand = g.At(0).InHand;
 			g.Do("pick 0 CARD_1", "pick 1 LEAVE", "wait 6");
-			Assert.Equal(win, g.At(0).InHand);
+			Assert.Equal(hand + win, g.At(0).InHand);
 			Assert.Equal(Enumerable.Range(0, 3).Select(cards.value).OrderBy(v => v), new[] { 0, 1, 2 });
 		}
 	}
@@ -253,8 +274,9 @@ public class JobTests
 			g.Start("human", "human");
 			g.Give(0, 3);
 			g.StayUntil(r => isAdventure(r, Adventures.TwoGemsStayWithPrice));
+			int hand = g.At(0).InHand;
 			g.Turn("STAY_FOR_2");
-			Assert.Equal(1, g.At(0).InHand);
+			Assert.Equal(hand - 2, g.At(0).InHand);
 			Assert.True(isAdventure(g.Room, Adventures.LakeCrossingNoChoice));
 			Assert.Equal(new[] { Model.Options.STAY }, g.At(0).SelectableOptions);
 			Assert.Equal(2, g.State.TheStats.LavaLakesCrossed);
@@ -269,7 +291,8 @@ public class JobTests
 		using (Game g = new Game(19))
 		{
 			g.Start("human", "human");
-			g.Give(0, 5);
+			g.Give(0, 5 - g.At(0).InHand);
+			g.Give(1, -g.At(1).InHand);
 			g.Do("pick 0 STAY", "pick 1 STAY", "wait 3");
 			Assert.True(isAdventure(g.Room, Adventures.Monkey));
 			Assert.True(g.View.at(0).ThievingMonkey.activeSelf);
@@ -314,6 +337,7 @@ public class JobTests
 		using (Game g = new Game(14))
 		{
 			g.Start("human", "human");
+			int[] hands = { g.At(0).InHand, g.At(1).InHand };
 			g.Do("pick 0 STAY", "pick 1 STAY", "wait 4");
 			Assert.True(isAdventure(g.Room, Adventures.TossCatch));
 			Assert.True(g.At(0).QInMinigame && g.View.at(0).CatchGame.gameObject.activeSelf);
@@ -321,7 +345,7 @@ public class JobTests
 			Assert.Equal(40f, g.View.at(0).CatchGame.Catcher.transform.localPosition.x, 1);
 			g.WaitAsked();
 			Assert.DoesNotContain(g.State.Players, p => p.QInMinigame);
-			Assert.All(g.State.Players, p => Assert.Equal(new[] { p.CaughtGems, p.CaughtCoins }, new[] { p.InHand, p.InChest }));
+			Assert.All(g.State.Players, p => Assert.Equal(new[] { p.CaughtGems, p.CaughtCoins }, new[] { p.InHand - hands[p.TablePos], p.InChest }));
 		}
 	}
 

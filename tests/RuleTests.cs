@@ -77,15 +77,20 @@ public class RuleTests
 			Assert.Equal(RoomType.LOOT, loot.Type);
 			Assert.Equal(3, loot.Value);
 			int gems = first.Gems;
+			int[] hands = g.State.Players.Select(p => p.InHand).ToArray();
 			g.Do("pick 0 LEAVE", "pick 1 LEAVE", "pick 2 STAY");
 			g.WaitAsked();
-			Assert.Equal(new[] { gems / 2, gems / 2 }, new[] { g.At(0).InChest, g.At(1).InChest });
+			Assert.Equal(new[] { hands[0] + gems / 2, hands[1] + gems / 2 }, new[] { g.At(0).InChest, g.At(1).InChest });
 			Assert.Equal(gems % 2, first.Gems);
 			Assert.Equal(3, loot.Value);
 
-			int ahead = g.Room.Gems;
+			int ahead = g.Room.Gems + g.At(2).InHand;
+			ModelDungeon d = g.State.Dungeon;
+			int reached = d.Rooms.IndexOf(g.Room), lair = d.Rooms.FindIndex(r => r.QDanger && !r.QPoisoned);
 			g.Turn("LEAVE");
 			Assert.Equal(gems % 2 + ahead + 3, g.At(2).InChest);
+			// the rooms left up to the lair are shown with their gems
+			Assert.All(d.Rooms.Skip(reached + 1).Take(lair - reached - 1).Where(r => r.Type == RoomType.GEM), r => Assert.True(r.Gems > 0));
 			Assert.Equal(1, g.At(2).LootSold);
 			Assert.Equal(1, g.State.SoldLoot);
 			Assert.Equal(1, g.State.TheStats.GoldBarsLooted);

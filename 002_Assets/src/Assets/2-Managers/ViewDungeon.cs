@@ -186,6 +186,10 @@ public partial class ViewDungeon : MonoBehaviour
                 {
                     room.Value = Logic.I.currentLootValue();
                 }
+                else if (room.Type == ModelRoom.RoomType.GEM)
+                {
+                    room.setGems(Logic.I.NumPlayers);
+                }
 
                 buildFromModel(room);
 

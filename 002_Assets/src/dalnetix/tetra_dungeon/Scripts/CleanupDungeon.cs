@@ -45,6 +45,12 @@ public class CleanupDungeon : ControlEvent
         {
             v.Dungeon.revealRemainingRooms();
         }
+        else
+        {
+            // Caught in the lair: walk back to camp
+            foreach (Player p in m.Players.Where(p => p.room() == m.Dungeon.CurrRooms[0]))
+                v.retreat(p.TablePos, 3.5f);
+        }
 
         //switchback animation for pieces & cameras going in and out
         Camera.main.transform.DOMove(-50 * Vector3.forward, 1.5f).OnComplete(() => Logic.I.GameView.swapEntrance()).SetDelay(delay);

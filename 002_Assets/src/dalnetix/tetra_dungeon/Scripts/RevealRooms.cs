@@ -45,7 +45,14 @@ public class RevealRooms : ControlEvent
         {
             if (!d.CurrRooms.Any(r => r.Pos.Equals(p.room().Pos)))
                 d.CurrRooms.Add(p.room());
+
+            // Went on though it could have left (not into the first room, nor off the lava lake)
+            if (p.Visited.Count > 1 && p.SelectableOptions.Contains(Options.LEAVE))
+                p.ScaredCount++;
         }
+
+        // The gems handed out here, still on the floor until they fly
+        Dictionary<ModelRoom, int> handed = new Dictionary<ModelRoom, int>();
 
         foreach (ModelRoom r in d.CurrRooms)
         {
@@ -53,6 +60,17 @@ public class RevealRooms : ControlEvent
             if (r.Type == ModelRoom.RoomType.GEM)
             {
                 r.setGems(Logic.I.NumPlayers);
+
+                // Shared among those who entered; the remainder stays on the floor
+                int share = r.Gems / here.Count;
+                handed[r] = share * here.Count;
+                if (share > 0)
+                {
+                    var gems = new DungeonPlayerTransfer() { Duration = 1.5f };
+                    gems.quickGems(share, r.Pos, here.Select(p => p.TablePos).ToArray());
+                    c.addEvent(gems);
+                    c.addEvent(new EDelay(gems.Duration + 1.6f));
+                }
             }
             else if (r.Type == ModelRoom.RoomType.LOOT)
             {
@@ -126,7 +144,7 @@ public class RevealRooms : ControlEvent
             path.Add(r);
             open.AddRange(r.PrevRooms);
         }
-        d.GemShare = path.Sum(r => r.Gems);
+        d.GemShare = path.Sum(r => Mathf.Max(0, r.Gems - (handed.ContainsKey(r) ? handed[r] : 0)));
 
         // Open warnings over the rooms not yet reached
         int deepest = d.CurrRooms.Max(r => d.Rooms.IndexOf(r));
@@ -189,6 +207,9 @@ public class RevealRooms : ControlEvent
             v.advance(p.TablePos, p.room().Pos);
         }
         v.setStats(d.GemShare / myEntered.Count, d.LairOdds);
+        m.Players.ForEach(p => v.at(p.TablePos).updateExpectedValue());
+        if (d.CurrRooms[0] == d.Rooms[0])
+            v.TheSpider.SetActive(false);
 
         if (m.DungeonId == 0 && d.CurrRooms[0] == d.Rooms[0])
             v.openingTutorialDialog(true);
