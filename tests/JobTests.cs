@@ -380,8 +380,9 @@ public class JobTests
 			g.Do("menu", "stats");
 			Assert.Contains("Games Played: <size=24>3</size>", Scenes.StatsText.text);
 			Assert.Contains("Spiders Killed: <size=24>2</size>", g.Output.ToString());
-			g.Do("reset-stats");
+			g.Do("reset-stats", "stats");
 			Assert.Equal(0, Statistics.load().GamesPlayed);
+			Assert.DoesNotContain("Games Played", Scenes.StatsText.text);
 			Assert.Contains("Resetting stats...", g.Output.ToString());
 		}
 	}
@@ -395,8 +396,9 @@ public class JobTests
 			g.Do("quality 2", "fullscreen");
 			Assert.Equal(2, QualitySettings.GetQualityLevel());
 			Assert.NotEqual(qFull, Screen.fullScreen);
-			g.Do("seat 0 ai", "play", "wait 3", "menu");
+			g.Do("seat 0 ai", "play", "wait 4", "menu", "wait 2"); // gems flying to hand
 			Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+			Assert.DoesNotContain("Exception", g.Output.ToString());
 			Assert.NotNull(Scenes.MainMenu);
 			g.Do("quit");
 			Assert.True(Application.QQuitRequested);
@@ -408,6 +410,8 @@ public class JobTests
 	{
 		using (Game g = new Game())
 		{
+			g.Do("narrate", "wait 6");
+			Assert.Equal(Scenes.MainMenu.PlayButton.InactiveAlpha, playAlpha(), 2); // nobody seated
 			g.Do("seat 0 human", "narrate");
 			Assert.Contains("[sound] OpeningNarration", g.Output.ToString());
 			Assert.Equal(Scenes.MainMenu.PlayButton.InactiveAlpha, playAlpha(), 2);

@@ -50,8 +50,8 @@ namespace DG.Tweening
 			// Re-hooking each time keeps us subscribed even if the engine cleared its events.
 			PlayerLoop.TweenUpdate -= update;
 			PlayerLoop.TweenUpdate += update;
-			PlayerLoop.Resetting -= reset;
-			PlayerLoop.Resetting += reset;
+			PlayerLoop.Unloading -= reset;
+			PlayerLoop.Unloading += reset;
 			myTweens.Add(t);
 		}
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		public static float Step = 1f / 30f;
 		public static event Action TweenUpdate;
-		public static event Action Resetting;
+		public static event Action Unloading; // the scene's objects go: a reset or a scene load
 
 		internal static List<GameObject> ourObjects = new List<GameObject>();
 		static Dictionary<int, Action> ourScenes = new Dictionary<int, Action>();
@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			if (Resetting != null) Resetting();
+			if (Unloading != null) Unloading();
 			foreach (GameObject go in ourObjects.ToList()) destroyNow(go);
 			ourCoroutines.Clear();
 			ourDoomed.Clear();
@@ -51,6 +51,7 @@ namespace UnityEngine
 			{
 				int index = ourPendingScene.Value;
 				ourPendingScene = null;
+				if (Unloading != null) Unloading();
 				foreach (GameObject go in ourObjects.ToList()) destroyNow(go);
 				ourSceneIndex = index;
 				ourQBuilding = true;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class AudioManager : MonoBehaviour
@@ -159,6 +160,7 @@ public class AudioManager : MonoBehaviour
         button.setActive(false);
         OpeningNarration.Play();
         yield return new WaitWhile(() => OpeningNarration.isPlaying);
-        button.setActive(true);
+        Player[] seats = Logic.I.State.myPotentialPlayers;
+        button.setActive(seats.All(pp => !pp.QBusy) && seats.Any(pp => pp.QPlaying));
     }
 }

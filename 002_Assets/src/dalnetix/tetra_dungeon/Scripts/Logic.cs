@@ -66,6 +66,8 @@ public class Logic : Control
     {
         Debug.Log("Resetting stats...");
         Statistics.reset();
+        if (I != null && I.State != null)
+            I.State.TheStats = Statistics.load();
     }
 
     public void setOption(int tablePos, Nullable <Model.Options> optionSelected)
