@@ -171,14 +171,14 @@ public static class Table
 			}
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
-			{
-				Vector3 p = t.transform.position / 6f;   // rooms lie 6 units apart
-				sb.AppendLine(t.name + " (" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y) + "): " + t.text.Replace("\n", " "));
-			}
+				sb.AppendLine(t.name + " " + Cell(t.transform.position) + ": " + t.text.Replace("\n", " "));
 
 		if (Scenes.MainMenu != null)
+		{
 			foreach (ViewLogin seat in Scenes.MainMenu.Terminal)
 				sb.AppendLine(Seat(seat.TablePosition, seat.LoginMenu));
+			sb.AppendLine("Play: " + ((bool)Field(Scenes.MainMenu.PlayButton, "QActive") ? "on" : "off"));
+		}
 		if (Scenes.GameView != null)
 		{
 			View v = Scenes.GameView;
@@ -190,11 +190,22 @@ public static class Table
 					.Select(o => o == pa.PlaceRibbon ? o.GetComponent<Image>().sprite.name : o.name));
 				sb.AppendLine(Seat(pa.TablePosition, pa.OptionMenu) + (extra.Length > 0 ? " | " + extra : ""));
 			}
+			for (int i = 0; i < v.myPlayerTokens.Length; i++)
+				if (v.myPlayerTokens[i] != null)
+					sb.AppendLine("token " + i + " " + Cell(v.myPlayerTokens[i].transform.position) + " size " + v.myPlayerTokens[i].transform.localScale.x.ToString("F2", CultureInfo.InvariantCulture));
+			if (v.TheSpider.activeInHierarchy)
+				sb.AppendLine("The Spider " + Cell(v.TheSpider.transform.position));
 			GameObject[] dialogs = { v.AdventureTextDialog, v.MonkeyAdventureTextDialog, v.ThreeCardMonteDialog, v.OpeningTutorialDialog, v.StatsPanel };
 			string open = string.Join(", ", dialogs.Where(d => d.activeInHierarchy).Select(d => d.name));
 			sb.AppendLine("dialogs: " + (open.Length > 0 ? open : "none"));
 		}
 		return sb.ToString();
+	}
+
+	// The room a point lies in (rooms lie 6 units apart; the camp is (-1,0))
+	static string Cell(Vector3 p)
+	{
+		return "(" + Mathf.RoundToInt(p.x / 6f) + "," + Mathf.RoundToInt(p.y / 6f) + ")";
 	}
 
 	static string Seat(int pos, PieMenu menu)
