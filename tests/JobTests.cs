@@ -23,6 +23,14 @@ public class JobTests
 			Assert.True(seats[1].QPlaying && seats[1].QAI);
 			Assert.Equal(1f, playAlpha(), 2);
 
+			// a drag down, where no option lies, leaves seat 0 as it was
+			PieMenu menu = Scenes.MainMenu.Terminal[0].LoginMenu;
+			Vector3 below = Camera.main.WorldToScreenPoint(menu.transform.TransformPoint(menu.Center.transform.localPosition + 3f * menu.Radius * Vector3.down));
+			menu.GetComponent<MetaGesture>().Begin(below);
+			menu.GetComponent<MetaGesture>().End(below);
+			g.Do("wait 1");
+			Assert.True(seats[0].QPlaying && !seats[0].QBusy && !seats[0].QAI);
+
 			// a finger on seat 2's menu: busy, a line to Play, Play off
 			MetaGesture touch = Scenes.MainMenu.Terminal[2].LoginMenu.GetComponent<MetaGesture>();
 			touch.Begin(Vector2.zero);

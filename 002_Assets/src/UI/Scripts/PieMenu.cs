@@ -156,7 +156,7 @@ public class PieMenu : MonoBehaviour
 				iAngle += 360;
 			myNewSelection = (iAngle + 30)/60;
 
-			if (myOptions[myNewSelection] == null)
+			if (myNewSelection >= myOptions.Length || myOptions[myNewSelection] == null || !myQEnabled[myNewSelection])
 				myNewSelection = -1;
 		}
 
