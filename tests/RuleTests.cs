@@ -251,6 +251,14 @@ public class RuleTests
 			Assert.Equal("C* A* B* D* E* F*".Split(' '), Mark.Done);
 			PlayerLoop.Run(1);
 			Assert.Equal(6, Mark.Done.Count); // what the replay added was dropped
+
+			// a Control that replays the autosave keeps it when it saves again
+			Control next = new GameObject("Next").AddComponent<Control>();
+			next.reprocessEvents(saved);
+			next.QCanSave = true;
+			next.addEvent(new Mark() { Name = "G" });
+			PlayerLoop.Run(1);
+			Assert.Equal(7, next.load("autosave").Count);
 			Assert.Empty(new Control().load("no such save"));
 		}
 	}

@@ -13,6 +13,12 @@ public class TransferToChest : ControlEvent
 	public override void Do (Control c)
 	{
 		Model m = Logic.I.State;
+		// Do the stats for all these guys
+		foreach(int tablePos in LeavingPlayers)
+		{
+			Logic.I.State.TheStats.GemsLooted += Logic.I.State.at(tablePos).InHand;
+		} // foreach
+
 		if(c.QReprocessingEvents)
 		{
 			foreach(int tablePos in LeavingPlayers)
@@ -22,12 +28,6 @@ public class TransferToChest : ControlEvent
 				p.InHand = 0;
 			}
 		} // if reprocessing
-
-		// Do the stats for all these guys
-		foreach(int tablePos in LeavingPlayers)
-		{
-			Logic.I.State.TheStats.GemsLooted += Logic.I.State.at(tablePos).InHand;
-		} // foreach
 	} // Do()
 
 	static WaitForSeconds myDelay = new WaitForSeconds(0.02f);

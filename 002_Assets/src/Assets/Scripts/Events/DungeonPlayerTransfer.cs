@@ -8,14 +8,14 @@ using UniExtensions;
 
 public class DungeonPlayerTransfer : ControlEvent
 {
-    public List<Grid> GemLocations;
-    public List<Grid> LootLocations;
+    public List<Grid> GemLocations = new List<Grid>();
+    public List<Grid> LootLocations = new List<Grid>();
     public bool QSpiderPayee;
     public List<Grid> PayeeLocations;
     public Dictionary<int, int> GemShare = new Dictionary<int, int>();
     public Dictionary<int, int> LootShare = new Dictionary<int, int>();
     public Dictionary<int, int> PayeeShare = new Dictionary<int, int>();
-    public List<Grid> CoinLocations;
+    public List<Grid> CoinLocations = new List<Grid>();
     public Dictionary<int, int> CoinShare = new Dictionary<int, int>();
     public float Delay;
     public float Duration;
@@ -90,11 +90,11 @@ public class DungeonPlayerTransfer : ControlEvent
     {
         Model g = Logic.I.State;
         if (c.QReprocessingEvents) {
-            foreach (var rm in GemLocations) {
+            foreach (var rm in GemLocations.Take(GemShare.Values.Sum())) {
                 g.Dungeon.roomAt(rm).Gems -= 1;
             }
 
-            foreach (var rm in LootLocations) {
+            foreach (var rm in LootLocations.Take(LootShare.Values.Sum())) {
                 g.Dungeon.roomAt(rm).Value = 0;
             }
 
@@ -106,7 +106,7 @@ public class DungeonPlayerTransfer : ControlEvent
                 g.at(kvp.Key).InChest += kvp.Value * Logic.I.currentLootValue();
                 g.at(kvp.Key).LootSold += kvp.Value;
             }
-            g.SoldLoot += LootLocations.Count;
+            g.SoldLoot += LootShare.Values.Sum();
 
             foreach (var kvp in PayeeShare) {
                 g.at(kvp.Key).InHand -= kvp.Value;
@@ -117,7 +117,7 @@ public class DungeonPlayerTransfer : ControlEvent
             }
 
             foreach (var kvp in CoinShare) {
-                g.at(kvp.Key).InChest += 1;
+                g.at(kvp.Key).InChest += kvp.Value;
             }
         }
     }

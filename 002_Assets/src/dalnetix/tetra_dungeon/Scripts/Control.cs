@@ -93,6 +93,7 @@ public class Control : MonoBehaviour
             e.Do(this);
         }
         QReprocessingEvents = false;
+        mySaved.AddRange(events);
 
         OnEventsReprocessed();
     }
