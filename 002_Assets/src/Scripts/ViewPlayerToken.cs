@@ -43,7 +43,7 @@ public class ViewPlayerToken : MonoBehaviour {
 	public void showLine(bool qShow, Transform playerArea = null) {
 		myQShowLine = qShow;
 		myPlayerArea = playerArea;
-		myLine.gameObject.SetActive(true);
+		myLine.gameObject.SetActive(qShow);
 	}
 
 	public void moveTo(float delay, float duration, params Vector3[] pos) {

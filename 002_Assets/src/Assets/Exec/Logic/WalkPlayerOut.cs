@@ -12,7 +12,7 @@ public class WalkPlayersOut : ControlEvent
 		Model m = Logic.I.State;
 
 		// Adjust Bravery
-		if(LeavingPlayers.Count < Mathf.CeilToInt( Logic.I.NumPlayers/3 ))
+		if(LeavingPlayers.Count < Mathf.CeilToInt( Logic.I.NumPlayers/3f ))
 		{
 			m.Dungeon.Bravery--;
 		} // if a percentage
