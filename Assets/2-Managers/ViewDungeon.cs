@@ -116,9 +116,8 @@ public partial class ViewDungeon : MonoBehaviour
             }
             else if (room.Type == ModelRoom.RoomType.LOOT)
             {
-                int newValue = room.Value;
-                int faderBool = Mathf.Min(Mathf.FloorToInt(Logic.I.State.SoldLoot / 3), 2);
-                roomObj.GetComponent<ViewRoomLoot>().setLootValue(faderBool, newValue);
+                int level = Mathf.Min(Mathf.FloorToInt(Logic.I.State.SoldLoot / 3), 2);
+                roomObj.GetComponent<ViewRoomLoot>().setLootValue(level, room.Value);
             }
         }
     }

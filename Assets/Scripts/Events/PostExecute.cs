@@ -40,7 +40,7 @@ public class PostExecute : ControlEvent
         var playersLeaving = new List<Player>();
 
         // Handle special options.
-        var xDelayEvent = new DungeonPlayerTransfer() {Duration = 1.5f};
+        var remitTransfer = new DungeonPlayerTransfer() {Duration = 1.5f};
         foreach(var player in m.Players)
         {
             if (!player.QInside)
@@ -49,25 +49,25 @@ public class PostExecute : ControlEvent
             switch (player.SelectedOption)
             {
                 case Options.BANKER_A:
-                    xDelayEvent.quickRemit(4, player.room().Pos, player.TablePos);
+                    remitTransfer.quickRemit(4, player.room().Pos, player.TablePos);
                     player.InChest += 3;
                     m.TheStats.BankersProfit++;
                     player.GemsTaken++;
                     break;
                 case Options.BANKER_B:
-                    xDelayEvent.quickRemit(8, player.room().Pos, player.TablePos);
+                    remitTransfer.quickRemit(8, player.room().Pos, player.TablePos);
                     player.InChest += 6;
                     m.TheStats.BankersProfit += 2;
                     player.GemsTaken += 2;
                     break;
                 case Options.BANKER_C:
-                    xDelayEvent.quickRemit(12, player.room().Pos, player.TablePos);
+                    remitTransfer.quickRemit(12, player.room().Pos, player.TablePos);
                     player.InChest += 9;
                     m.TheStats.BankersProfit += 3;
                     player.GemsTaken += 3;
                     break;
                 case Options.STAY_FOR_2:
-                    xDelayEvent.quickRemit(2, player.room().Pos, player.TablePos);
+                    remitTransfer.quickRemit(2, player.room().Pos, player.TablePos);
                     player.GemsTaken += 2;
                     break;
                 case Options.BUTTON_A:
@@ -112,23 +112,23 @@ public class PostExecute : ControlEvent
                 player.Visited.Add(nextRoom);
             }
         }
-        if (xDelayEvent.qWork())
+        if (remitTransfer.qWork())
         {
-            c.addEvent(xDelayEvent);
-            c.addEvent(new EDelay(xDelayEvent.Duration + 1.6f));
+            c.addEvent(remitTransfer);
+            c.addEvent(new EDelay(remitTransfer.Duration + 1.6f));
         }
 
         // A button.
-        float TransplantDelay = 0.3f;
+        float transferDelay = 0.3f;
         if (myButtonAPressers.Count > 0)
         {
-            var xEvent = new DungeonPlayerTransfer()
+            var transfer = new DungeonPlayerTransfer()
             {
-                Duration = TransplantDelay, OffsetX = 1.5f, OffsetY = 1.5f
+                Duration = transferDelay, OffsetX = 1.5f, OffsetY = 1.5f
             };
-            xEvent.quickGems(m.Dungeon.TransientPayouts[0], m.Dungeon.CurrRooms[0].Pos, myButtonAPressers.ToArray());
-            c.addEvent(xEvent);
-            Logic.I.addEvent(new EDelay(m.Dungeon.TransientPayouts[0] * TransplantDelay + (myButtonBPressers.Count > 0 ? TransplantDelay : 0)));
+            transfer.quickGems(m.Dungeon.TransientPayouts[0], m.Dungeon.CurrRooms[0].Pos, myButtonAPressers.ToArray());
+            c.addEvent(transfer);
+            Logic.I.addEvent(new EDelay(m.Dungeon.TransientPayouts[0] * transferDelay + (myButtonBPressers.Count > 0 ? transferDelay : 0)));
 
             m.TheStats.SunPeople += myButtonAPressers.Count;
         }
@@ -136,13 +136,13 @@ public class PostExecute : ControlEvent
         // B button.
         if (myButtonBPressers.Count > 0)
         {
-            var xEvent = new DungeonPlayerTransfer()
+            var transfer = new DungeonPlayerTransfer()
             {
-                Duration = TransplantDelay, OffsetX = -1.5f, OffsetY = -1.5f
+                Duration = transferDelay, OffsetX = -1.5f, OffsetY = -1.5f
             };
-            xEvent.quickGems(m.Dungeon.TransientPayouts[1], m.Dungeon.CurrRooms[0].Pos, myButtonBPressers.ToArray());
-            c.addEvent(xEvent);
-            Logic.I.addEvent(new EDelay(m.Dungeon.TransientPayouts[1] * TransplantDelay ));
+            transfer.quickGems(m.Dungeon.TransientPayouts[1], m.Dungeon.CurrRooms[0].Pos, myButtonBPressers.ToArray());
+            c.addEvent(transfer);
+            Logic.I.addEvent(new EDelay(m.Dungeon.TransientPayouts[1] * transferDelay ));
 
             m.TheStats.MoonPeople += myButtonBPressers.Count;
         }
@@ -150,9 +150,9 @@ public class PostExecute : ControlEvent
         // Magic mushroom.
         if (myMushroomEaters.Count > 0)
         {
-            foreach(var EaterPos in myMushroomEaters)
+            foreach(var eaterPos in myMushroomEaters)
             {
-                m.at(EaterPos).SharePower = Mathf.Clamp(m.at(EaterPos).SharePower + m.Dungeon.TransientPayouts[0], -1, 1);
+                m.at(eaterPos).SharePower = Mathf.Clamp(m.at(eaterPos).SharePower + m.Dungeon.TransientPayouts[0], -1, 1);
             }
             m.TheStats.MushroomsEaten += myMushroomEaters.Count;
         }
@@ -160,7 +160,7 @@ public class PostExecute : ControlEvent
         // Three card monte.
         if (myCardPressers.Any(cp => cp.Count > 0))
         {
-            var xEvent = new DungeonPlayerTransfer()
+            var transfer = new DungeonPlayerTransfer()
             {
                 Duration = 1f,
             };
@@ -172,15 +172,15 @@ public class PostExecute : ControlEvent
                     continue;
                 int win = cardView.value(i);
                 if (win > 0)
-                    xEvent.quickGems(win, m.Dungeon.CurrRooms[0].Pos, myCardPressers[i].ToArray());
+                    transfer.quickGems(win, m.Dungeon.CurrRooms[0].Pos, myCardPressers[i].ToArray());
                 else if (win < 0)
                 {
-                    xEvent.quickRemit(-win, m.Dungeon.CurrRooms[0].Pos, myCardPressers[i].ToArray());
+                    transfer.quickRemit(-win, m.Dungeon.CurrRooms[0].Pos, myCardPressers[i].ToArray());
                     m.TheStats.CarnieTake += -win * myCardPressers[i].Count;
                     myCardPressers[i].ForEach(cp => m.at(cp).GemsTaken += -win);
                 }
             }
-            Logic.I.addEvent(xEvent);
+            Logic.I.addEvent(transfer);
             Logic.I.addEvent(new EDelay(1f));
         }
 
@@ -274,15 +274,15 @@ public class PostExecute : ControlEvent
             {
                 AudioManager.playMushroomUp();
             }
-            foreach(var EaterPos in myMushroomEaters)
+            foreach(var eaterPos in myMushroomEaters)
             {
-                view.myPlayerTokens[EaterPos].resize(state.at(EaterPos).SharePower);
+                view.myPlayerTokens[eaterPos].resize(state.at(eaterPos).SharePower);
             }
         }
 
-        foreach (var xGrid in myRerenderRooms)
+        foreach (var grid in myRerenderRooms)
         {
-            view.updateRoom(xGrid);
+            view.updateRoom(grid);
         }
 
         return 1.5f;

@@ -41,21 +41,21 @@ public class PieMenu : MonoBehaviour
 			if (options[i] != null && i < Arms.Length)
 			{
 				// by default, a menu option will point north (angle 0):
-				float qArmAngle = myArmDefaultAngle;
+				float armAngle = myArmDefaultAngle;
 
 				if (Logic.I.GameView != null)
 				{
 					if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.LEAVE])
-						qArmAngle = 180f;					
+						armAngle = 180f;					
 					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.STAY])
-						qArmAngle = turnAngles[0];							
+						armAngle = turnAngles[0];							
 					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.SPHINX_A])
-						qArmAngle = turnAngles[0];							
+						armAngle = turnAngles[0];							
 					else if (options[i] == Logic.I.GameView.OptionIcons[(int)Model.Options.SPHINX_B])
-						qArmAngle = turnAngles[1];							
+						armAngle = turnAngles[1];							
 				}
 
-				Arms[i].setOption(options[i], qArmAngle);
+				Arms[i].setOption(options[i], armAngle);
 			}
 		}
 

@@ -110,7 +110,7 @@ public class BuildDungeon : ControlEvent
     public void labelRooms(Model m, ModelDungeon d)
     {
         int[] repeats = new int[5];
-        int nextAventureId = 0;
+        int nextWarningLevel = 0;
         int nextAdventurePart = 1;
         int numPoison = 0;
         for (int i = 0; i < d.Rooms.Count; i++)
@@ -123,8 +123,8 @@ public class BuildDungeon : ControlEvent
                 int count = repeats[r.Id];
                 if (count == 0) //first of this warning pair type
                 {
-                    r.WarningLevel = nextAventureId;
-                    ++nextAventureId;
+                    r.WarningLevel = nextWarningLevel;
+                    ++nextWarningLevel;
                     ++repeats[r.Id];
                 }
                 else if (count == 1) //second of this warning pair type
@@ -183,16 +183,16 @@ public class BuildDungeon : ControlEvent
             {
                 ++next.X;
                 //Add the lake crossing after it
-                ModelRoom itie = new ModelRoom() { Type = ModelRoom.RoomType.ADVENTURE, Adventure = Model.Adventures.LakeCrossingNoChoice, Part = curr.Part, Depth = curr.Depth };
-                itie.Pos.X = next.X; itie.Pos.Y = next.Y;
-                itie.PrevRooms.Add(curr);
+                ModelRoom lakeCrossing = new ModelRoom() { Type = ModelRoom.RoomType.ADVENTURE, Adventure = Model.Adventures.LakeCrossingNoChoice, Part = curr.Part, Depth = curr.Depth };
+                lakeCrossing.Pos.X = next.X; lakeCrossing.Pos.Y = next.Y;
+                lakeCrossing.PrevRooms.Add(curr);
                 index++;
-                md.Rooms.Insert(index, itie);
+                md.Rooms.Insert(index, lakeCrossing);
 
                 curr.NextRooms.Clear();
-                curr.NextRooms.Add(itie);
+                curr.NextRooms.Add(lakeCrossing);
 
-                currents.Add(itie);
+                currents.Add(lakeCrossing);
 
                 if (next.Y > 0)
                 {
