@@ -42,7 +42,7 @@ public partial class ViewDungeon : MonoBehaviour
     {
         for (int i = 0; i < bySize; ++i)
         {
-            var g = (GameObject)Instantiate(MasterGem);
+            var g = Instantiate(MasterGem);
             g.SetActive(false);
             MasterGemPool.Add(g);
         }

@@ -86,15 +86,15 @@ public class ViewMiniGameCatch : MonoBehaviour
 
             if (t.What == TossedObject.Type.Gem)
             {
-                t.Clone = (GameObject)Instantiate(GemPrefab);
+                t.Clone = Instantiate(GemPrefab);
             }
             else if (t.What == TossedObject.Type.Coin)
             {
-                t.Clone = (GameObject)Instantiate(CoinPrefab);
+                t.Clone = Instantiate(CoinPrefab);
             }
             else if (t.What == TossedObject.Type.Web)
             {
-                t.Clone = (GameObject)Instantiate(WebPrefab);
+                t.Clone = Instantiate(WebPrefab);
             }
 
             t.Clone.transform.SetParent(FallingArea.transform);
@@ -213,8 +213,6 @@ public class ViewMiniGameCatch : MonoBehaviour
 
             if (val.When <= 0)
             {
-                float magX = Mathf.Abs(val.Where.x - myTransientCatcherPosition.x);
-
                 if (val.What == TossedObject.Type.Web)
                 {
                     //Avoid it

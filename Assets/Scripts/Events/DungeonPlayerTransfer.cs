@@ -400,7 +400,6 @@ public class DungeonPlayerTransfer : ControlEvent
         float overshoot = 1.70158f;
         end -= start;
         value--;
-        float result = end * (value * value * ((overshoot + 1) * value + overshoot) + 1) + start;
-        return result;
+        return end * (value * value * ((overshoot + 1) * value + overshoot) + 1) + start;
     }
 }

@@ -240,7 +240,7 @@ public class PostExecute : ControlEvent
                 view.at(player.TablePos).setInChest(player.InChest);
             }
             
-            if (ListUtil.In(player.SelectedOption, new Options?[] {Options.LEAVE}))
+            if (player.SelectedOption == Options.LEAVE)
             {
                 if(player.Visited.Count<2)
                 {

@@ -69,7 +69,7 @@ public class Player
         int burn = -1;
         int h = Visited.FindIndex( ( r ) => r.Type == ModelRoom.RoomType.WARNING );
         if( h >= 0 )
-            burn = Visited.Count - 1 - Visited.FindIndex( ( r ) => r.Type == ModelRoom.RoomType.WARNING );
+            burn = Visited.Count - 1 - h;
 
         float rumor = Logic.I.State.Dungeon.LairOdds * 0.5f + AI.ChanceToLeaveExtra;
         int good = AI.GoodTake;
@@ -179,7 +179,7 @@ public class Player
             if( r.Type == ModelRoom.RoomType.LOOT )
                 acc += r.Value;
         }
-        float players = Mathf.Sqrt( (float)Logic.I.State.Players.Count( ( p ) => p.QInside ) );
+        float players = Mathf.Sqrt( Logic.I.State.Players.Count( ( p ) => p.QInside ) );
         return acc / players;
     }
 }

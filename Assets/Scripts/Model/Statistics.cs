@@ -98,13 +98,13 @@ public class Statistics
         string s = string.Empty;
         System.Func<int, string> sizeN = (int val) => { //If we are displaying a new value (to compare to an old value), show its sign
             if (old != null)
-                return "<size=24>" + (Mathf.Sign(val) >= 0.0f ? "+" : "-") + Mathf.Abs((int)val) + "</size>";
-            return "<size=24>" + (int)val + "</size>";
+                return "<size=24>" + (Mathf.Sign(val) >= 0.0f ? "+" : "-") + Mathf.Abs(val) + "</size>";
+            return "<size=24>" + val + "</size>";
         };
         System.Func<float, string> sizeF = (float val) => { //If we are displaying a new value (to compare to an old value), show its sign
             if (old != null)
-                return "<size=24>" + (Mathf.Sign(val) >= 0.0f ? "+" : "-") + Mathf.Abs((float)val).ToString("F2") + "</size>";
-            return "<size=24>" + ((float)val).ToString("F2") + "</size>";
+                return "<size=24>" + (Mathf.Sign(val) >= 0.0f ? "+" : "-") + Mathf.Abs(val).ToString("F2") + "</size>";
+            return "<size=24>" + val.ToString("F2") + "</size>";
         };
 
         //Essentially we are just displaying all fields as a wall of text, except the ones that are zeroes.  For fields

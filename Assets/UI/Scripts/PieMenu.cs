@@ -162,7 +162,7 @@ public class PieMenu : MonoBehaviour
 
 		// update the visuals of the menu arms (option selected or not?)
 		for (int i=0; i<Arms.Length; i++)
-			Arms[i].qSelected((myNewSelection == -1 && myCurrentSelection == i) || myNewSelection == i ? true:false);
+			Arms[i].qSelected((myNewSelection == -1 && myCurrentSelection == i) || myNewSelection == i);
 		
 		// center is currently never selected:
 		Center.qSelected(false);

@@ -61,7 +61,7 @@ public class View : MonoBehaviour
 		foreach (var pa in PlayerAreas.Where(c => c != null))
 		{
 			var p = m.Players.Find(p2 => p2.TablePos == pa.TablePosition);
-			pa.gameObject.SetActive(p == null ? false:true);
+			pa.gameObject.SetActive(p != null);
 		}
 	}
 
@@ -195,7 +195,7 @@ public class View : MonoBehaviour
 	//----------------------------------------------------------------------
 	public void adventureDialogText(string say = null)
 	{	
-		AdventureTextDialog.SetActive(say == null ? false:true);
+		AdventureTextDialog.SetActive(say != null);
 		if (say == null)
 			return;
 

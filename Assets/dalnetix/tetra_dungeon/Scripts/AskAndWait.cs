@@ -19,7 +19,7 @@ public class AskAndWait : ControlEvent
         }
 
         bool qAllAI = m.Players.All((tp) => { return (!tp.QInside || tp.QAI); });
-        myAIDelay = (m.Players.All((tp) => { return (!tp.QInside || tp.QAI); })) ? 2 : 0; //AI players "think" for 2 seconds, else go instantly
+        myAIDelay = qAllAI ? 2 : 0; //AI players "think" for 2 seconds, else go instantly
         if (qAllAI)
         {
             Logic.I.forceDelayStart();

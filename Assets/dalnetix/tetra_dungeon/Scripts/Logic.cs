@@ -70,7 +70,7 @@ public class Logic : Control
             I.State.TheStats = Statistics.load();
     }
 
-    public void setOption(int tablePos, Nullable <Model.Options> optionSelected)
+    public void setOption(int tablePos, Model.Options? optionSelected)
     {
         Player p = State.at(tablePos);
         if (optionSelected.HasValue && optionSelected.Value == Model.Options.WATCHFUL)
