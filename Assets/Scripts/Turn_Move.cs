@@ -1,29 +1,22 @@
-[System.Serializable]
-public partial class Turn_Move : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class Turn_Move : MonoBehaviour
 {
     public bool World;
     public float TurnX, TurnY, TurnZ;
     public float MoveX, MoveY, MoveZ;
 
-    public Turn_Move()
-    {
-    }
-
     public void Update()
     {
-        if (World == true)
+        if (World)
         {
-            transform.Rotate(TurnX * UnityEngine.Time.deltaTime, TurnY * UnityEngine.Time.deltaTime, TurnZ * UnityEngine.Time.deltaTime, UnityEngine.Space.World);
-            transform.Translate(MoveX * UnityEngine.Time.deltaTime, MoveY * UnityEngine.Time.deltaTime, MoveZ * UnityEngine.Time.deltaTime, UnityEngine.Space.World);
+            transform.Rotate(TurnX * Time.deltaTime, TurnY * Time.deltaTime, TurnZ * Time.deltaTime, Space.World);
+            transform.Translate(MoveX * Time.deltaTime, MoveY * Time.deltaTime, MoveZ * Time.deltaTime, Space.World);
         }
         else
         {
-            transform.Rotate(TurnX * UnityEngine.Time.deltaTime, TurnY * UnityEngine.Time.deltaTime, TurnZ * UnityEngine.Time.deltaTime, UnityEngine.Space.Self);
-            transform.Translate(MoveX * UnityEngine.Time.deltaTime, MoveY * UnityEngine.Time.deltaTime, MoveZ * UnityEngine.Time.deltaTime, UnityEngine.Space.Self);
+            transform.Rotate(TurnX * Time.deltaTime, TurnY * Time.deltaTime, TurnZ * Time.deltaTime, Space.Self);
+            transform.Translate(MoveX * Time.deltaTime, MoveY * Time.deltaTime, MoveZ * Time.deltaTime, Space.Self);
         }
-    }
-
-    public void Main()
-    {
     }
 }
