@@ -9,7 +9,7 @@ public class View : MonoBehaviour
 {
 	[Header("Prefabs")]
 	public Sprite[] OptionIcons = new Sprite[32];
-	public ViewPlayerToken[] myPlayerTokens = new ViewPlayerToken[9];
+	public ViewPlayerToken[] myPlayerTokens = new ViewPlayerToken[Model.MAX_PLAYERS];
 	// this is how we will track the player's movement, bumping animation aside:
 	private static float[] myTokenAngles = new float[]{-36f, -72f, -108f, -144f, 144f, 108f, 72f, 36f, 0f};
 	private static float[] myTokenHeight = new float[]{1.1f, 1f, 0.9f, 0.8f, 1f, 0.9f, 1f, 1.1f, 1.2f};
