@@ -88,36 +88,36 @@ public class DungeonPlayerTransfer : ControlEvent
 
     public override void Do(Control c)
     {
-        Model g = Logic.I.State;
+        Model m = Logic.I.State;
         if (c.QReprocessingEvents) {
             foreach (var rm in GemLocations.Take(GemShare.Values.Sum())) {
-                g.Dungeon.roomAt(rm).Gems -= 1;
+                m.Dungeon.roomAt(rm).Gems -= 1;
             }
 
             foreach (var rm in LootLocations.Take(LootShare.Values.Sum())) {
-                g.Dungeon.roomAt(rm).Value = 0;
+                m.Dungeon.roomAt(rm).Value = 0;
             }
 
             foreach (var kvp in GemShare) {
-                g.at(kvp.Key).InHand += kvp.Value;
+                m.at(kvp.Key).InHand += kvp.Value;
             }
 
             foreach (var kvp in LootShare) {
-                g.at(kvp.Key).InChest += kvp.Value * Logic.I.currentLootValue();
-                g.at(kvp.Key).LootSold += kvp.Value;
+                m.at(kvp.Key).InChest += kvp.Value * Logic.I.currentLootValue();
+                m.at(kvp.Key).LootSold += kvp.Value;
             }
-            g.SoldLoot += LootShare.Values.Sum();
+            m.SoldLoot += LootShare.Values.Sum();
 
             foreach (var kvp in PayeeShare) {
-                g.at(kvp.Key).InHand -= kvp.Value;
+                m.at(kvp.Key).InHand -= kvp.Value;
             }
 
             foreach (var rm in CoinLocations) {
-                g.Dungeon.roomAt(rm).Coins -= 1;
+                m.Dungeon.roomAt(rm).Coins -= 1;
             }
 
             foreach (var kvp in CoinShare) {
-                g.at(kvp.Key).InChest += kvp.Value;
+                m.at(kvp.Key).InChest += kvp.Value;
             }
         }
     }

@@ -51,14 +51,13 @@ public class AskAndWait : ControlEvent
             {
                 p.SelectableOptions.Remove(Model.Options.BANKER_C);
             }
-            Grid next = p.room().Pos;
+            Grid here = p.room().Pos;
             Grid dest = p.room().NextRooms[0].Pos;
-            float ang1 = Mathf.Rad2Deg * Mathf.Atan2(dest.Y - next.Y, dest.X - next.X);
+            float ang1 = Mathf.Rad2Deg * Mathf.Atan2(dest.Y - here.Y, dest.X - here.X);
             if (p.SelectableOptions.Any((so) => { return (so == Model.Options.SPHINX_A || so == Model.Options.SPHINX_B); }))
             {
-                next = p.room().Pos;
                 dest = p.room().NextRooms[1].Pos;
-                float ang2 = Mathf.Rad2Deg * Mathf.Atan2(dest.Y - next.Y, dest.X - next.X);
+                float ang2 = Mathf.Rad2Deg * Mathf.Atan2(dest.Y - here.Y, dest.X - here.X);
                 v.showOptions(p.TablePos, p.SelectableOptions, new float[] { ang1, ang2 });
             }
             else
