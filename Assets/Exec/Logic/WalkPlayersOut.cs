@@ -4,7 +4,7 @@ using System.Linq;
 
 public class WalkPlayersOut : ControlEvent
 {
-	static float WALK_OUT_TIME = 3.5f;
+	public static float WALK_OUT_TIME = 3.5f;
 
 	public List<int> LeavingPlayers;
 	public override void Do (Control c)

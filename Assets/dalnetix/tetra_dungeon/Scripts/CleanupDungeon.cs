@@ -49,7 +49,7 @@ public class CleanupDungeon : ControlEvent
         {
             // Caught in the lair: walk back to camp
             foreach (Player p in m.Players.Where(p => p.room() == m.Dungeon.CurrRooms[0]))
-                v.retreat(p.TablePos, 3.5f);
+                v.retreat(p.TablePos, WalkPlayersOut.WALK_OUT_TIME);
         }
 
         //switchback animation for pieces & cameras going in and out
