@@ -7,7 +7,7 @@ using Adventures = Model.Adventures;
 using Options = Model.Options;
 using RoomType = ModelRoom.RoomType;
 
-// The rules, branches and error paths that the jobs rest on
+// The rules, branches and error paths that play at the table rests on
 public class RuleTests
 {
 	static bool isAdventure(ModelRoom r, Adventures a) { return r.Type == RoomType.ADVENTURE && r.Adventure == a; }

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 using Adventures = Model.Adventures;
 
-// One short test a job of shared/JOBS.md, through the host's scenes and commands
-public class JobTests
+// What players do at the table, played through the host's scenes and commands
+public class TableTests
 {
 	static float playAlpha() { return Scenes.MainMenu.PlayButton.GetComponent<Image>().canvasRenderer.GetAlpha(); }
 
